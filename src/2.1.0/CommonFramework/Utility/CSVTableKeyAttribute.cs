@@ -1,0 +1,14 @@
+using System;
+
+namespace CommonFramework
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public class CSVTableKeyField : Attribute
+	{
+	}
+
+	[AttributeUsage(AttributeTargets.Property)]
+	public class CSVTableKeyProperty : Attribute
+	{
+	}
+}

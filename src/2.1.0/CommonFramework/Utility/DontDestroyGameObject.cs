@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace CommonFramework
+{
+    public class DontDestroyGameObject : MonoBehaviour
+    {
+        protected virtual void Awake()
+        {
+            DontDestroyOnLoad(this);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace CommonFramework
+{
+    public abstract class BaseGridItem : MonoBehaviour
+    {
+        public abstract void Close();
+    }
+}

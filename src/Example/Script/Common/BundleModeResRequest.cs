@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace CommonFramework
+{
+    /// <summary>
+    /// AssetBundle mode resource request class
+    /// </summary>
+    public sealed partial class BundleModeResRequest : ResRequest
+    {
+        // Object data
+        private AssetBundleRequest m_assetBundleRequest;
+        private bool m_isNeedOrigin;
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public BundleModeResRequest(AssetBundleRequest assetBundleRequest, string bundleName, string resourceName, bool isNeedOrigin = false)
+            : base(bundleName, resourceName)
+        {
+            m_assetBundleRequest = assetBundleRequest;
+            m_isNeedOrigin = isNeedOrigin;
+        }
+
+        /// <summary>
+        /// Check if the async request is done
+        /// </summary>
+        /// <returns>Done or not</returns>
+        public override bool IsDone
+        {
+            get
+            {
+                if (m_assetBundleRequest != null && m_assetBundleRequest.asset != null)
+                {
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+        }
+    }
+}
