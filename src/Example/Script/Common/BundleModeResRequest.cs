@@ -39,5 +39,15 @@ namespace CommonFramework
                 }
             }
         }
+
+        /// <summary>
+        /// Get asset
+        /// </summary>
+        public override T GetAsset<T>()
+        {
+            T asset = InstantiateAsset<T>(m_assetBundleRequest.asset, m_isNeedOrigin);
+            FrameworkDefinition.RestoreShader(asset as GameObject);
+            return asset;
+        }
     }
 }

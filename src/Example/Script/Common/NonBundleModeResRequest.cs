@@ -39,5 +39,13 @@ namespace CommonFramework
                 }
             }
         }
+
+        /// <summary>
+        /// Get asset
+        /// </summary>
+        public override T GetAsset<T>()
+        {
+            return InstantiateAsset<T>(m_asset, m_isNeedOrigin);
+        }
     }
 }

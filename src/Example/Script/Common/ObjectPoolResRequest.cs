@@ -38,5 +38,13 @@ namespace CommonFramework
                 }
             }
         }
+
+        /// <summary>
+        /// Get asset
+        /// </summary>
+        public override T GetAsset<T>()
+        {
+            return m_asset as T;
+        }
     }
 }

@@ -33,5 +33,24 @@ namespace CommonFramework
         /// </summary>
         /// <returns>Done or not</returns>
         public abstract bool IsDone { get; }
+
+        /// <summary>
+        /// Asset as T: a prefab gives a new instance on each call, registered to the object pool when the origin is needed
+        /// </summary>
+        protected T InstantiateAsset<T>(Object asset, bool isNeedOrigin) where T : UnityEngine.Object
+        {
+            GameObject prefab = asset as GameObject;
+            if (prefab == null)
+            {
+                return asset as T;
+            }
+
+            GameObject obj = FrameworkDefinition.Instantiate(prefab);
+            if (isNeedOrigin)
+            {
+                ObjectPoolManager.ObjectPoolCtrlInit(obj, m_bundleName, m_resourceName);
+            }
+            return obj as T;
+        }
     }
 }

@@ -79,6 +79,25 @@ namespace CommonFramework
         /* Get resource */
 
         /// <summary>
+        /// resrouce = > prefab (texture : asset itself)
+        /// </summary>
+        public T GetResourceAtAssetBundle<T>(string bundleName, string resourceName) where T : UnityEngine.Object
+        {
+            bundleName = bundleName.ToLower();
+
+            if (FrameworkDefinition.CheckTextureResourceName(resourceName))
+            {
+                if (IsAssetBundleMode && m_assetBundleRepo.ContainsKey(bundleName))
+                {
+                    return m_assetBundleRepo[bundleName].LoadAsset<T>(resourceName);
+                }
+                return null;
+            }
+
+            return InstantiateFromAsset<T>(bundleName, resourceName);
+        }
+
+        /// <summary>
         /// resrouce = > prefab
         /// </summary>
         public UnityEngine.Object GetResourceAtAssetBundle(string bundleName, string resourceName)
@@ -141,6 +160,15 @@ namespace CommonFramework
         }
 
         /* Get resource */
+
+        /// <summary>
+        /// Simple 
+        /// resrouce = > texture, other resource file
+        /// </summary>
+        public T GetResource<T>(string path, string resourceName) where T : UnityEngine.Object
+        {
+            return Resources.Load<T>(Path.Combine(path, resourceName));
+        }
 
         /// <summary>
         /// Simple 

@@ -40,5 +40,13 @@ namespace CommonFramework
                 }
             }
         }
+
+        /// <summary>
+        /// Get asset
+        /// </summary>
+        public override T GetAsset<T>()
+        {
+            return InstantiateAsset<T>(m_resourceRequest.asset, m_isNeedOrigin);
+        }
     }
 }
