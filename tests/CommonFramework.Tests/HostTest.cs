@@ -26,6 +26,12 @@ namespace CommonFramework.Tests
             Console.SetError(m_standardError);
         }
 
+        /// <summary> Active in its hierarchy </summary>
+        protected static bool IsActive(GameObject obj)
+        {
+            return obj.GetComponentsInChildren<Transform>(false).Length > 0;
+        }
+
         protected static void RunFrames(int count, float deltaTime = 1f / 60f)
         {
             for (int i = 0; i < count; ++i)
