@@ -58,6 +58,7 @@ namespace CommonFramework
 
         public void ReturnPoolItem(GameObject item)
         {
+            m_usingItem.Remove(item);
             ReturnPool(item);
         }
 
