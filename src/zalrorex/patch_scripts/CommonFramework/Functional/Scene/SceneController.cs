@@ -234,7 +234,7 @@ namespace CommonFramework
                     m_sceneLoadProgress = asyncOperation.progress;
                 }
 
-                if (isSingleScene == true)
+                if (isSingleScene == true && m_currentSceneIndex == m_loadingSceneIndex)
                 {
                     beforeLoadScene();
                     yield return null;
