@@ -59,9 +59,6 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x;
-        public float y;
-        public float z;
         public float w;
 
         public static Quaternion identity
@@ -73,7 +70,6 @@ namespace UnityEngine
     public struct Color
     {
         public float r;
-        public float g;
         public float b;
         public float a;
 
