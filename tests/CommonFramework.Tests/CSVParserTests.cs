@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Xunit;
 
 namespace CommonFramework.Tests
@@ -33,6 +34,12 @@ namespace CommonFramework.Tests
         public E_GRADE[] upgrades { get; set; }
         [CSVColumnIgnoreProperty] public string memo { get; set; }
         public string desc { get; set; }
+    }
+
+    public class RateRow
+    {
+        [CSVTableKeyField] public int id;
+        public float[] rates;
     }
 
     public class CSVParserTests : HostTest
@@ -85,6 +92,28 @@ namespace CommonFramework.Tests
             string errors = m_errors.ToString();
             Assert.Equal(2, errors.Split("Row[3] Key[1NORMAL] Already Exists").Length - 1);
             Assert.Equal(2, errors.Split("Row[4] Column[weight/Single], But CSVData[heavy]").Length - 1);
+        }
+
+        [Fact]
+        public void EmptyCellsAndDecimalPoints_KeepTheirColumnsInAnyCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                string csv = ITEM_CSV + "3,NORMAL,,2.5,true,[1],[RARE],,d";
+                ItemFieldRow byField = CSVParser.Instance.ParseCSV<ItemFieldRow>(csv)["3NORMAL"];
+                ItemPropertyRow byProperty = CSVParser.Instance.ParseCSV_2<ItemPropertyRow>(csv)["3NORMAL"];
+
+                Assert.Equal((string.Empty, 2.5f, "d"), (byField.name, byField.weight, byField.desc));
+                Assert.Equal((string.Empty, 2.5f, "d"), (byProperty.name, byProperty.weight, byProperty.desc));
+                Assert.Equal(new[] { 0.5f, 1.5f }, CSVParser.Instance.ParseCSV<RateRow>("id,rates\n1,\"[0.5,1.5]\"")["1"].rates);
+                Assert.Empty(m_errors.ToString());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

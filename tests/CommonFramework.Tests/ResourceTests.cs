@@ -93,7 +93,9 @@ namespace CommonFramework.Tests
             Assert.Equal(("Coin(Clone)", string.Empty), (coin.name, OriginName(coin)));
             GameObject origin = m_resources.GetOriginResourceAsync("Prefab", "Coin").GetAsset<GameObject>();
             Assert.Equal("Prefab/Coin", OriginName(origin));
-            Assert.False(m_resources.GetResourceAsync("Prefab", "Missing").IsDone);
+            ResRequest missing = m_resources.GetResourceAsync("Prefab", "Missing");
+            Assert.True(missing.IsDone);
+            Assert.Null(missing.GetAsset<GameObject>());
 
             // a pooled object waiting is handed back first
             origin.GetComponent<ObjectPoolCtrl>().ReturnObjectPool();
@@ -123,14 +125,30 @@ namespace CommonFramework.Tests
             Assert.Same(standard, m_material.shader);
             Assert.Equal("items/Coin", OriginName((GameObject)m_resources.GetOriginResourceAtAssetBundle("items", "Coin")));
             Assert.Equal("items/Coin", OriginName(m_resources.GetOriginResourceAsyncAtAssetBundle("items", "Coin").GetAsset<GameObject>()));
+            Assert.True(m_resources.GetResourceAsyncAtAssetBundle("items", "Missing").IsDone);
+
+            // registering while the pool holds one of them adds new ones beside it
+            ObjectPoolManager pool = ObjectPoolManager.Instance;
+            ((GameObject)m_resources.GetOriginResourceAtAssetBundle("items", "Coin")).GetComponent<ObjectPoolCtrl>().ReturnObjectPool();
+            pool.RegisterObject("items", "Coin", false, 2);
+            pool.RegisterStart(null);
+            RunFrames(10);
+            Assert.Equal(3, Enumerable.Range(0, 3).Select(i => pool.GetObject("items", "Coin")).Distinct().Count());
         }
 
         [Fact]
-        public void AssetBundleMode_WithoutUrl_LogsAnErrorAndCallsBack()
+        public void AssetBundleMode_WithoutUrlOrBundles_LogsErrorsAndCallsBack()
         {
+            string url = "http://localhost/old/" + Application.platform + "/";
+            Host.ServeBundle(url + Application.platform + ".unity3d", Host.Manifest("items"));
             Assert.True(LoadBundles(string.Empty));
+            Assert.True(LoadBundles("http://localhost/old"));
+            Assert.True(LoadBundles("http://localhost/none"));
 
-            Assert.Contains("Wrong AssetBundle download url", m_errors.ToString());
+            string errors = m_errors.ToString();
+            Assert.Contains("Wrong AssetBundle download url", errors);
+            Assert.Contains("AssetBundle download failed : " + url + "items.unity3d", errors);
+            Assert.Contains("AssetBundle download failed : http://localhost/none/" + Application.platform, errors);
             Assert.Null(m_resources.GetResourceAsyncAtAssetBundle("items", "Coin"));
         }
 
@@ -139,11 +157,16 @@ namespace CommonFramework.Tests
         {
             ObjectPoolManager pool = ObjectPoolManager.Instance;
             bool isRegistered = false;
+            Host.PlaceResource("Prefab/Plain", Host.Prefab("Plain"));
+            pool.RegisterObject("Prefab", "Plain", true, 2);
+            pool.RegisterObject("Prefab", "Missing", true);
             pool.RegisterObject("Prefab", "Coin", true, 3);
             pool.RegisterStart(() => isRegistered = true);
-            RunFrames(10);
+            RunFrames(20);
 
             Assert.True(isRegistered);
+            Assert.Contains("ObjectPoolCtrl is null. bundleName : Prefab, resourceName : Plain", m_errors.ToString());
+            Assert.Contains("resourceName : Missing", m_errors.ToString());
             Assert.Equal(3, pool.transform.childCount);
             Object[] coins = Enumerable.Range(0, 3).Select(i => pool.GetObject("Prefab", "Coin")).ToArray();
             Assert.Equal(3, coins.Distinct().Count());

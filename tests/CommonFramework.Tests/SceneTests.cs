@@ -145,12 +145,15 @@ namespace CommonFramework.Tests
             m_controller.AddScene(E_SCENE.NONE);
             m_controller.AddScene("scenes", string.Empty);
             m_controller.ChangeSceneForTool(E_SCENE.GAME, string.Empty, "Game");
+            m_controller.ChangeScene(E_SCENE.GAME, "scenes", "Game");
+            m_controller.AddScene("scenes", "Extra");
 
             Assert.Empty(Run());
             Assert.Equal("Title", SceneManager.GetActiveScene().name);
             Assert.Equal(2, m_errors.ToString().Split("Not Exist SceneIndex : NONE").Length - 1);
             Assert.Equal(2, m_errors.ToString().Split("Not Exist SceneName : ").Length - 1);
             Assert.Contains("Additive Scene Name is Empty", m_errors.ToString());
+            Assert.Equal(2, m_errors.ToString().Split("Not AssetBundle Mode : scenes/").Length - 1);
         }
     }
 }

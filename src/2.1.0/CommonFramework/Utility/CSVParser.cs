@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System;
 using System.Text;
+using System.Globalization;
 
 namespace CommonFramework
 {
@@ -83,7 +84,7 @@ namespace CommonFramework
                                         }
                                         else if (elementType == typeof(float))
                                         {
-                                            arrayList.SetValue(float.Parse(arrayDataList[i]), i);
+                                            arrayList.SetValue(float.Parse(arrayDataList[i], CultureInfo.InvariantCulture), i);
                                         }
                                         else if (elementType == typeof(bool))
                                         {
@@ -108,7 +109,7 @@ namespace CommonFramework
                                 }
                                 else if (type == typeof(int) || type == typeof(float) || type == typeof(bool))
                                 {
-                                    fieldInfos[column].SetValue(t, Convert.ChangeType(splitStrList[column], type));
+                                    fieldInfos[column].SetValue(t, Convert.ChangeType(splitStrList[column], type, CultureInfo.InvariantCulture));
                                 }
                                 else if (type == typeof(string))
                                 {
@@ -216,7 +217,7 @@ namespace CommonFramework
                                         }
                                         else if (elementType == typeof(float))
                                         {
-                                            arrayList.SetValue(float.Parse(arrayDataList[i]), i);
+                                            arrayList.SetValue(float.Parse(arrayDataList[i], CultureInfo.InvariantCulture), i);
                                         }
                                         else if (elementType == typeof(bool))
                                         {
@@ -285,7 +286,7 @@ namespace CommonFramework
 
         void SetData<T>(PropertyInfo propertyInfo, T t, string value) where T : new()
         {
-            propertyInfo.SetValue(t, Convert.ChangeType(value, propertyInfo.PropertyType), null);
+            propertyInfo.SetValue(t, Convert.ChangeType(value, propertyInfo.PropertyType, CultureInfo.InvariantCulture), null);
         }
 
         List<string> GetArrayData(string str)
@@ -314,14 +315,19 @@ namespace CommonFramework
         {
             List<string> splitStrList = new List<string>();
             List<string> frontStrList = GetSplitedFrontString(line);
+            bool isQuoteEnd = false;
 
             // 탭, 개행 등을 체크한다
             for (int index = 0; index < frontStrList.Count; ++index)
             {
+                // 쿼테이션 앞뒤에서 잘린 빈 조각만 버리고, 빈 셀은 남긴다
+                bool isQuotePiece = frontStrList[index].Equals("\"") || isQuoteEnd;
+                isQuoteEnd = frontStrList[index].EndsWith("\"") && !frontStrList[index].Equals("\"");
+
                 frontStrList[index] = frontStrList[index].Replace("\"", string.Empty);
                 frontStrList[index] = frontStrList[index].Replace("\r", string.Empty);
 
-                if (!frontStrList[index].Equals(string.Empty))
+                if (!isQuotePiece || !frontStrList[index].Equals(string.Empty))
                 {
                     splitStrList.Add(frontStrList[index]);
                 }

@@ -29,7 +29,7 @@ namespace CommonFramework
         {
             get
             {
-                if (m_assetBundleRequest != null && m_assetBundleRequest.asset != null)
+                if (m_assetBundleRequest != null && m_assetBundleRequest.isDone)
                 {
                     return true;
                 }

@@ -175,7 +175,7 @@ namespace CommonFramework
                 else
                 {
                     // assetbundle
-                    rr = ResourceManager.Instance.GetResourceAsyncAtAssetBundle(item.BundleName, item.ResourceName, false, true);
+                    rr = ResourceManager.Instance.GetResourceAsyncAtAssetBundle(item.BundleName, item.ResourceName, false, false);
                     if (rr == null)
                     {
                         rr = ResourceManager.Instance.GetResourceAsync(item.BundleName, item.ResourceName, false);
@@ -191,10 +191,11 @@ namespace CommonFramework
 
                     for (int i = 0; i < item.Count; i++)
                     {
-                        var objectPoolCtrl = rr.GetAsset<GameObject>().GetComponent<ObjectPoolCtrl>();
+                        var objectPoolCtrl = rr.GetAsset<GameObject>()?.GetComponent<ObjectPoolCtrl>();
                         if (objectPoolCtrl == null)
                         {
                             Debugger.Error("ObjectPoolCtrl is null. bundleName : {0}, resourceName : {1}", item.BundleName, item.ResourceName);
+                            break;
                         }
                         objectPoolCtrl.Init(item.BundleName, item.ResourceName);
                         ReturnObject(objectPoolCtrl);

@@ -233,15 +233,30 @@ namespace CommonFramework
                 yield return webRequest.Send();
                 mainBundle = DownloadHandlerAssetBundle.GetContent(webRequest);
 
-                var mainAssetBundleManifest = mainBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
-                var bundleNames = mainAssetBundleManifest.GetAllAssetBundles();
-                for (int i = 0; i < bundleNames.Length; i++)
+                if (mainBundle == null)
                 {
-                    downloadUrl = string.Format("{0}/{1}/{2}.{3}", AssetBundleDownloadUrl, platformName, bundleNames[i], AssetBundleExtension);
-                    webRequest = UnityWebRequestAssetBundle.GetAssetBundle(downloadUrl, mainAssetBundleManifest.GetAssetBundleHash(bundleNames[i]), 0);
-                    yield return webRequest.Send();
-                    mainBundle = DownloadHandlerAssetBundle.GetContent(webRequest);
-                    m_assetBundleRepo.Add(bundleNames[i], mainBundle);
+                    Debugger.Error("AssetBundle download failed : {0}", downloadUrl);
+                }
+                else
+                {
+                    var mainAssetBundleManifest = mainBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
+                    var bundleNames = mainAssetBundleManifest.GetAllAssetBundles();
+                    for (int i = 0; i < bundleNames.Length; i++)
+                    {
+                        downloadUrl = string.Format("{0}/{1}/{2}.{3}", AssetBundleDownloadUrl, platformName, bundleNames[i], AssetBundleExtension);
+                        webRequest = UnityWebRequestAssetBundle.GetAssetBundle(downloadUrl, mainAssetBundleManifest.GetAssetBundleHash(bundleNames[i]), 0);
+                        yield return webRequest.Send();
+                        mainBundle = DownloadHandlerAssetBundle.GetContent(webRequest);
+
+                        if (mainBundle == null)
+                        {
+                            Debugger.Error("AssetBundle download failed : {0}", downloadUrl);
+                        }
+                        else
+                        {
+                            m_assetBundleRepo.Add(bundleNames[i], mainBundle);
+                        }
+                    }
                 }
             }
             else

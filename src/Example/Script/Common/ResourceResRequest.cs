@@ -30,7 +30,7 @@ namespace CommonFramework
         {
             get
             {
-                if (m_resourceRequest != null && m_resourceRequest.asset != null)
+                if (m_resourceRequest != null && m_resourceRequest.isDone)
                 {
                     return true;
                 }

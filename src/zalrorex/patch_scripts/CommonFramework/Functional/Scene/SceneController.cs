@@ -194,6 +194,13 @@ namespace CommonFramework
         /// <summary> Scene Load 실행 </summary>
         private IEnumerator LoadSceneAsync(int sceneIndex, string bundleName, string sceneName, DoBeforeLoadScene beforeLoadScene, DoAfterLoadScene afterLoadScene, bool isSingleScene = true)
         {
+            // AssetBundle 모드가 아니면 로드할 씬이 없으므로, 현재 씬을 정리하기 전에 멈춘다
+            if (GameObjectSingleton<ResourceManager>.Instance.IsAssetBundleMode == false)
+            {
+                Debugger.Error(string.Format("Not AssetBundle Mode : {0}/{1}", bundleName, sceneName));
+                yield break;
+            }
+
             beforeLoadScene();
             yield return null;
 
