@@ -12,11 +12,11 @@ namespace CommonFramework
         /// <summary>
         /// 유닉스 줄바꿈
         /// </summary>
-        const string WINDOWS_DELIMITER = "\n";
+        const string UNIX_DELIMITER = "\n";
         /// <summary>
         /// 윈도우 줄바꿈
         /// </summary>
-        const string UNIX_DELIMITER = "\r\n";
+        const string WINDOWS_DELIMITER = "\r\n";
         /// <summary>
         /// 맥 줄바꿈
         /// </summary>
@@ -29,17 +29,17 @@ namespace CommonFramework
 
             string combineLF = csvText;
 
-            if (combineLF.Contains(UNIX_DELIMITER))
+            if (combineLF.Contains(WINDOWS_DELIMITER))
             {
-                combineLF = combineLF.Replace(UNIX_DELIMITER, WINDOWS_DELIMITER);
+                combineLF = combineLF.Replace(WINDOWS_DELIMITER, UNIX_DELIMITER);
             }
 
             if (combineLF.Contains(MAC_DELIMITER))
             {
-                combineLF = combineLF.Replace(MAC_DELIMITER, WINDOWS_DELIMITER);
+                combineLF = combineLF.Replace(MAC_DELIMITER, UNIX_DELIMITER);
             }
 
-            var lines = combineLF.Trim().Split(WINDOWS_DELIMITER.ToCharArray());
+            var lines = combineLF.Trim().Split(UNIX_DELIMITER.ToCharArray());
 
             // 첫번째 파트는 컬럼명이므로,
             for (int row = 1; row < lines.Length; ++row)
@@ -162,17 +162,17 @@ namespace CommonFramework
 
             string combineLF = csvText;
 
-            if (combineLF.Contains(UNIX_DELIMITER))
+            if (combineLF.Contains(WINDOWS_DELIMITER))
             {
-                combineLF = combineLF.Replace(UNIX_DELIMITER, WINDOWS_DELIMITER);
+                combineLF = combineLF.Replace(WINDOWS_DELIMITER, UNIX_DELIMITER);
             }
 
             if (combineLF.Contains(MAC_DELIMITER))
             {
-                combineLF = combineLF.Replace(MAC_DELIMITER, WINDOWS_DELIMITER);
+                combineLF = combineLF.Replace(MAC_DELIMITER, UNIX_DELIMITER);
             }
 
-            var lines = combineLF.Trim().Split(WINDOWS_DELIMITER.ToCharArray());
+            var lines = combineLF.Trim().Split(UNIX_DELIMITER.ToCharArray());
 
             // 첫번째 파트는 컬럼명이므로,
             for (int row = 1; row < lines.Length; ++row)
