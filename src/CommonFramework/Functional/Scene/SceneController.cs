@@ -304,7 +304,7 @@ namespace CommonFramework
             List<UnityEngine.GameObject> rootObjects = new List<UnityEngine.GameObject>();
             newScene.GetRootGameObjects(rootObjects);
 
-            BaseSceneMain currentSceneMain = rootObjects.Find(obj => { return obj.name.Equals("SceneMain"); }).GetComponent<BaseSceneMain>();
+            BaseSceneMain currentSceneMain = rootObjects.Find(obj => { return obj.name.Equals(FrameworkDefinition.SCENE_MAIN_GAME_OBJECT_NAME); }).GetComponent<BaseSceneMain>();
 
             yield return currentSceneMain.PreloadScene();
 
@@ -346,7 +346,7 @@ namespace CommonFramework
             List<UnityEngine.GameObject> rootObjects = new List<UnityEngine.GameObject>();
             newScene.GetRootGameObjects(rootObjects);
 
-            m_additiveSceneMain = rootObjects.Find(obj => { return obj.name.Equals("SceneMain"); }).GetComponent<BaseSceneMain>();
+            m_additiveSceneMain = rootObjects.Find(obj => { return obj.name.Equals(FrameworkDefinition.SCENE_MAIN_GAME_OBJECT_NAME); }).GetComponent<BaseSceneMain>();
 
             // 모든 ShaderStripping 된 오브젝트 처리.
             {
@@ -378,7 +378,7 @@ namespace CommonFramework
 
             yield return m_funcUIManagerInit();
 
-            m_currentSceneMain = rootObjects.Find(obj => { return obj.name.Equals("SceneMain"); }).GetComponent<BaseSceneMain>();
+            m_currentSceneMain = rootObjects.Find(obj => { return obj.name.Equals(FrameworkDefinition.SCENE_MAIN_GAME_OBJECT_NAME); }).GetComponent<BaseSceneMain>();
             m_currentSceneMain.EnterScene();
         }
 
@@ -433,7 +433,7 @@ namespace CommonFramework
                 {
                     List<UnityEngine.GameObject> rootObjects = new List<UnityEngine.GameObject>();
                     newScene.GetRootGameObjects(rootObjects);
-                    m_currentSceneMain = rootObjects.Find(obj => { return obj.name.Equals("SceneMain"); }).GetComponent<BaseSceneMain>();
+                    m_currentSceneMain = rootObjects.Find(obj => { return obj.name.Equals(FrameworkDefinition.SCENE_MAIN_GAME_OBJECT_NAME); }).GetComponent<BaseSceneMain>();
                     m_currentSceneMain.EnterScene();
                 }
             }
