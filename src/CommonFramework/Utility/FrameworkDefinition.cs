@@ -36,7 +36,7 @@ namespace CommonFramework
 
         public static GameObject Instantiate(GameObject prefab)
         {
-            return GameObject.Instantiate(prefab, INSTANTIATE_POS, Quaternion.identity) as GameObject;
+            return GameObject.Instantiate(prefab, INSTANTIATE_POS, Quaternion.identity);
         }
         
         public static System.DateTime GetDateTime(long timeStamp)

@@ -116,7 +116,7 @@ namespace CommonFramework
                 {
                     keyName = string.Format("{0}{1}", keyName, args[i]);
                 }
-                return GetData(keyName.ToString());
+                return GetData(keyName);
             }
             return null;
         }
